@@ -1,0 +1,231 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// SUV state patter.
+/// </summary>
+public class SUVStatePattern : MonoBehaviour 
+{
+	public bool grounded;
+
+	public ParticleSystem speedParticle;
+
+	[HideInInspector]
+	public Rigidbody CarRigidbody;
+
+	[HideInInspector]
+	public RCCCarControllerV2 carControl;
+
+	[HideInInspector]
+	public float driftValue;
+
+	[HideInInspector]
+	public int groundMask;
+
+	[HideInInspector]
+	public int driftCount;
+
+	public float distanceTraveled;
+
+	[HideInInspector]
+	public float airTime;
+
+	[HideInInspector]
+	public float speedTime;
+
+	[HideInInspector]
+	public int distructionCount;
+
+	[HideInInspector]
+	public int missionInfo;
+
+	Slider DriftSlider;
+
+	/// <summary>
+	/// Each environment's particle root, moved to follow the car.
+	/// </summary>
+	Transform snowFallTransform;
+
+	[HideInInspector]
+	public RCCCarCamera cam;
+
+	[HideInInspector]
+	public float defaultDistanceCam;
+
+	Vector3 lasrPos;
+	// STATE STUFF
+
+	public ISuveState currentState;
+	public NormalState normalState;
+	public SuperState superState;
+	public AirBorn airBorn;
+
+	/// <summary>
+	/// Holds the per-frame counter chosen for the level's mission.
+	/// </summary>
+	public delegate void MultiConditionDelegate();
+
+	MultiConditionDelegate myConditionDelegate;
+
+	public float horiTiltValue;
+
+
+
+	public float vertiTiltValue;
+
+
+
+	void Awake () 
+	{
+		carControl = GetComponent<RCCCarControllerV2>();
+
+		CarRigidbody = GetComponent<Rigidbody>();
+
+		DriftSlider = GameManager.Instance.DrifSlider;
+
+		// Each change to the slider value, including the one set each Update, re-checks the drift
+		// thresholds.
+		DriftSlider.onValueChanged.AddListener ((float a)=> UpdateDriftCount());
+	}
+
+	void OnEnable()
+	{
+		cam = FindObjectOfType<RCCCarCamera>();
+		defaultDistanceCam = GetComponent<RCCCarCameraConfig>().distance;
+	}
+
+	void Start () 
+	{
+		distanceTraveled = 0;
+		lasrPos = transform.position;
+		driftValue = 0;
+
+		snowFallTransform = GameManager.Instance.Snowfall;//assign from the first scene;
+
+		groundMask = LayerMask.GetMask("Ground");
+
+		normalState = new NormalState(this);
+		superState = new SuperState(this);
+		airBorn = new AirBorn(this, horiTiltValue);
+
+		currentState = normalState;
+
+		grounded = true;
+
+		SetupCondtionUpdate ();
+	} 
+
+
+	void Update () 
+	{
+
+		UpdateSnowfallPosition ();
+
+		// Throws if the mission type matched no case in SetupCondtionUpdate, leaving the delegate
+		// null.
+		myConditionDelegate ();
+
+		horiTiltValue = Input.acceleration.x  ;
+
+		vertiTiltValue = Input.acceleration.z ;
+
+		DriftSlider.value = driftValue;
+
+		currentState.UpdateState();
+	}
+
+	/// <summary>
+	/// Adds the one counter that the level's mission needs to myConditionDelegate.
+	/// </summary>
+	void SetupCondtionUpdate()
+	{
+		switch ((GameManager.MissionType)LevelInfo.levelType) 
+		{
+		case GameManager.MissionType.Travel:
+			myConditionDelegate += UpdateDistanceTraveled;
+			missionInfo = (int)distanceTraveled;
+			break;
+
+		case GameManager.MissionType.Drift:
+			myConditionDelegate +=  UpdateDistanceTraveled;
+			missionInfo = driftCount;
+			break;
+
+		case GameManager.MissionType.Air:
+			myConditionDelegate += UpdateAirTime;
+			missionInfo = (int)airTime;
+			break;
+
+		case GameManager.MissionType.Speed:
+			myConditionDelegate += UpdateSpeedTime;
+			missionInfo = (int)speedTime;
+			break;
+
+		case GameManager.MissionType.Distruct:
+			myConditionDelegate += UpdateAirTime;
+			missionInfo = distructionCount;
+			break;
+
+		}
+	}
+
+	void UpdateSnowfallPosition()
+	{
+		snowFallTransform.position = Vector3.Lerp (snowFallTransform.position, transform.position + Vector3.up, 9 * Time.deltaTime);
+	}
+
+	public void UpdateDriftCount()
+	{
+		// At 99 a drift counts and the bar restarts at 2; below 1 one is taken back and the bar
+		// jumps to 96, so a count is never lost or gained twice at an edge.
+		if (driftValue >= 99) {
+			driftCount++;
+			Debug.Log (driftCount);
+			driftValue = 2;
+		}
+
+		else if (driftValue < 1 && driftCount > 0) {
+			driftCount--;
+			driftValue = 96;
+		}
+
+		GameManager.Instance.DriftCountText.text = driftCount.ToString ();
+	}
+
+	public void UpdateDistructionCount()
+	{
+		distructionCount++;
+	}
+
+	/// <summary>
+	/// Only ground movement counts; lasrPos isn't updated in the air, so the first grounded frame
+	/// adds the whole flight distance.
+	/// </summary>
+	void UpdateDistanceTraveled()
+	{
+		if (grounded) 
+		{
+		float newDistance = Vector3.Distance (lasrPos, transform.position);
+		distanceTraveled += newDistance;
+
+		lasrPos = transform.position;
+		}
+	}
+
+	void UpdateAirTime()
+	{
+		if (!grounded) 
+		{
+			airTime += Time.deltaTime;
+		}
+	}
+
+	void UpdateSpeedTime()
+	{
+		if (currentState == superState) 
+		{
+			speedTime += Time.deltaTime;
+			Debug.Log ((int)speedTime);
+		}
+	}
+}
