@@ -129,6 +129,10 @@ public class SUVStatePattern : MonoBehaviour
 
 		vertiTiltValue = Input.acceleration.z ;
 
+		// The drift bar fills while the car slides sideways and drains while it grips.
+		float slide = Mathf.Abs (transform.InverseTransformDirection (CarRigidbody.velocity).x);
+		driftValue = Mathf.Clamp (driftValue + (slide > 3 ? 50 : -10) * Time.deltaTime, 0, 100);
+
 		DriftSlider.value = driftValue;
 
 		currentState.UpdateState();
@@ -198,8 +202,24 @@ public class SUVStatePattern : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only ground movement counts; lasrPos isn't updated in the air, so the first grounded frame
-	/// adds the whole flight distance.
+	/// A pooled DestructionBox counts once: it loses its tag. Any other contact is a landing.
+	/// </summary>
+	void OnCollisionEnter(Collision col)
+	{
+		if (col.gameObject.tag == "DestructionBox") 
+		{
+			col.gameObject.tag = "Untagged";
+			UpdateDistructionCount ();
+		}
+		else
+		{
+			grounded = true;
+		}
+	}
+
+	/// <summary>
+	/// Only ground movement counts; lasrPos follows the car in the air too, so a landing adds none of
+	/// the flight.
 	/// </summary>
 	void UpdateDistanceTraveled()
 	{
@@ -207,9 +227,9 @@ public class SUVStatePattern : MonoBehaviour
 		{
 		float newDistance = Vector3.Distance (lasrPos, transform.position);
 		distanceTraveled += newDistance;
+		}
 
 		lasrPos = transform.position;
-		}
 	}
 
 	void UpdateAirTime()

@@ -18,6 +18,10 @@ public class SuperState : ISuveState
         {
             ToNormalState();
         }
+		else
+		{
+			GroundCheck ();
+		}
 	}
 
 	public void ToNormalState()
@@ -53,6 +57,8 @@ public class SuperState : ISuveState
 			Debug.DrawRay(SuvState.transform.position, -Vector3.up, Color.blue);
 		}else
 		{
+			SuvState.grounded = false;
+
 			SuvState.carControl.enabled = false;
 
 			SuvState.CarRigidbody.angularDrag = 0;

@@ -1,0 +1,7 @@
+// Stand-in for the explosion package, not the package: the type that IExplosionModule names.
+using UnityEngine;
+
+namespace PyroTechnix
+{
+	public class ExplosionSystem : MonoBehaviour { }
+}
