@@ -117,7 +117,7 @@ public static class Program
 			{
 				car.transform.position = new Vector3(position.x, 0, position.z);
 				velocity.y = 0;
-				Engine.Collide(car.gameObject, Engine.objects.First(g => g.name == "Ground"));
+				Engine.Collide(car.gameObject, Scenes.ground);
 			}
 			else
 				velocity.y = 20;

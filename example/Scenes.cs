@@ -11,6 +11,9 @@ public static class Scenes
 {
 	static readonly string[] environments = { "Snow", "Green", "Desert" };
 
+	/// <summary>The level scene's ground, on the layer "Ground".</summary>
+	public static GameObject ground;
+
 	public static void Splash()
 	{
 		Engine.Clear();
@@ -41,7 +44,7 @@ public static class Scenes
 		GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
 		camera.AddComponent<Camera>();
 		camera.AddComponent<RCCCarCamera>();
-		new GameObject("Ground") { layer = LayerMask.NameToLayer("Ground") };
+		ground = new GameObject("Ground") { layer = LayerMask.NameToLayer("Ground") };
 		new GameObject("Ads").AddComponent<Ads>();
 		new GameObject("RCCCarChange").AddComponent<RCCCarChange>();
 		new GameObject("EffectsManager").AddComponent<EffectsManager>().effects = Enumerable.Range(0, 3).Select(i =>
@@ -63,9 +66,12 @@ public static class Scenes
 			return environment;
 		}).ToArray();
 		gm.enviornmentParticles = environments.Select(name => Inactive(new GameObject(name + "Particles"))).ToArray();
-		gm.spawnPoints = environments.Select((name, i) => Child(gm.gameObject, name + "Spawn").transform).ToArray();
-		for (int i = 0; i < 3; i++)
-			gm.spawnPoints[i].position = new Vector3(100 * i, 0, 0);
+		gm.spawnPoints = environments.Select((name, i) =>
+		{
+			Transform spawn = Child(gm.gameObject, name + "Spawn").transform;
+			spawn.position = new Vector3(100 * i, 0, 0);
+			return spawn;
+		}).ToArray();
 		gm.effectColor = new[] { new Color(0.86f, 0.93f, 0.97f, 1), new Color(0.55f, 0.45f, 0.3f, 1), new Color(1, 0.73f, 0.49f, 1) };
 
 		gm.DrifSlider = new GameObject("DriftSlider").AddComponent<Slider>();

@@ -137,7 +137,7 @@ public class GameTests
 		Assert.Equal(-0.75f, car.CarRigidbody.angularVelocity.x, 4);
 		Assert.Equal(1.5f, car.CarRigidbody.angularVelocity.y, 4);
 
-		Engine.Collide(car.gameObject, Engine.objects.First(g => g.name == "Ground"));
+		Engine.Collide(car.gameObject, Scenes.ground);
 		Run(Program.Step);
 		Assert.Same(car.normalState, car.currentState);
 		Assert.True(car.carControl.enabled);
@@ -181,7 +181,7 @@ public class GameTests
 		Assert.False(car.grounded);
 		float before = car.distanceTraveled;
 		Run(1);
-		Engine.Collide(car.gameObject, Engine.objects.First(g => g.name == "Ground"));
+		Engine.Collide(car.gameObject, Scenes.ground);
 		Run(Program.Step);
 		Assert.InRange(car.distanceTraveled - before, 0.9f, 1.1f);
 		GameObject box = Object.Instantiate(gm.DestructionBox, Vector3.zero, Quaternion.identity) as GameObject;
