@@ -216,7 +216,7 @@ public class GameManager : MonoBehaviour
 				Ads.instance.ShowUnityAd ();
 				PlayerPrefs.SetInt ("pads", 1);
 			}
-			else if(PlayerPrefs.GetInt("pads") == 1)//pads = 1;
+			else//pads = 1, or 2 from the restart and menu rotation;
 			{
 					Ads.instance.ShowChartboost  ();
 				PlayerPrefs.SetInt ("pads", 0); 
@@ -382,11 +382,12 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs every frame; a win takes priority over a timeout in the same frame.
+	/// Runs every frame; a win takes priority over a timeout in the same frame, and none counts after
+	/// it.
 	/// </summary>
 	void GameOver()
 	{
-		if (missionCondition) 
+		if (missionCondition && !failCondition) 
 		{
 			EndSptire.gameObject.SetActive (true);
 			Time.timeScale = 0.2f;
@@ -427,7 +428,9 @@ public class GameManager : MonoBehaviour
 		{
 			EndSptire.gameObject.SetActive (true);
 			EndSptire.sprite = endSprites [1];
-			Time.timeScale = 0.2f;
+			// Not once Restart or Menu shows Loading, so their reset to 1 holds into the next scene.
+			if (!Loading.activeSelf)
+				Time.timeScale = 0.2f;
 		}
 	}
 
@@ -458,8 +461,9 @@ public class GameManager : MonoBehaviour
             timeText.text = levelContoll.ToString().Substring (6, 2) + " Sec";
 		}
 
-		// Checked before the subtraction, so the fail fires one frame after time reaches zero.
-		if (levelTime <= 0) 
+		// Checked before the subtraction, so the fail fires one frame after time reaches zero, unless
+		// the mission is already met.
+		if (levelTime <= 0 && !missionCondition) 
 		{
 			failCondition = true;
 

@@ -202,6 +202,19 @@ public class GameTests
 		Assert.True(gm.EndSptire.gameObject.activeSelf);
 		Assert.Same(gm.endSprites[1], gm.EndSptire.sprite);
 		Assert.Equal(0.2f, Time.timeScale);
+
+		// Meeting the goal after the timeout leaves the fail: no unlock, no coins, no menu.
+		LevelInfo.distanceToTravel = 0;
+		Run(6);
+		Assert.Same(gm.endSprites[1], gm.EndSptire.sprite);
+		Assert.Equal(new[] { 0, 0 }, new[] { PlayerPrefs.GetInt("Level"), PlayerPrefs.GetInt("Earning") });
+		Assert.Empty(SceneManager.loaded);
+
+		// Restart leaves the slow motion behind: the next level loads after 2 s at normal time.
+		gm.Restart();
+		Run(2.1f);
+		Assert.Equal(new[] { 2 }, SceneManager.loaded);
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Theory]
