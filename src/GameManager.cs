@@ -83,12 +83,12 @@ public class GameManager : MonoBehaviour
 	/// Every spawn calls this directly, so at least one listener must be added before Start runs or
 	/// the call throws.
 	/// </summary>
-	static event PlayerSpawned ko;
+	static event PlayerSpawned playerSpawned;
 
 	public static event PlayerSpawned OnPLayerSPawned
 	{
-		add{ ko += value;}
-		remove{ ko -= value;}
+		add{ playerSpawned += value;}
+		remove{ playerSpawned -= value;}
 	}
 
 	GameObject playerObj;
@@ -315,7 +315,7 @@ public class GameManager : MonoBehaviour
 		suvState = playerObj.GetComponent<SUVStatePattern> ();
 
 		// Throws if no listener is subscribed to OnPLayerSPawned.
-		ko (playerObj);
+		playerSpawned (playerObj);
 
 	}
 
@@ -450,15 +450,15 @@ public class GameManager : MonoBehaviour
 	{
 		// For 75 s, TimeSpan prints "00:01:15.xxx"; Substring(4,4) gives "1:15". For 42 s,
 		// Substring(6,2) gives "42".
-		System.TimeSpan levelContoll = System.TimeSpan.FromSeconds (levelTime);
+		System.TimeSpan timeLeft = System.TimeSpan.FromSeconds (levelTime);
 
-		if (levelContoll >= System.TimeSpan.FromSeconds(60))
+		if (timeLeft >= System.TimeSpan.FromSeconds(60))
 		{
-            timeText.text = levelContoll.ToString().Substring(4, 4);
+            timeText.text = timeLeft.ToString().Substring(4, 4);
 		} 
 		else 
 		{
-            timeText.text = levelContoll.ToString().Substring (6, 2) + " Sec";
+            timeText.text = timeLeft.ToString().Substring (6, 2) + " Sec";
 		}
 
 		// Checked before the subtraction, so the fail fires one frame after time reaches zero, unless
@@ -518,7 +518,7 @@ public class GameManager : MonoBehaviour
 		} 
 		else 
 		{
-			StartCoroutine (VtoLForClient (2));
+			StartCoroutine (LoadSceneWithAd (2));
 		}
 		// Resets the slowed timeScale from pause or the end screen before the next scene runs.
 		Time.timeScale = 1;
@@ -527,7 +527,7 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// Waits with loading shown, then rotates through three ad providers via "pads" 0 → 1 → 2 → 0.
 	/// </summary>
-	IEnumerator VtoLForClient(int scene)
+	IEnumerator LoadSceneWithAd(int scene)
 	{
 		Loading.SetActive(true);
 		// WaitForSeconds uses scaled time and runs before timeScale is reset to 1 in the same
@@ -562,7 +562,7 @@ public class GameManager : MonoBehaviour
 		}
 		else 
 		{
-			StartCoroutine (VtoLForClient (1));
+			StartCoroutine (LoadSceneWithAd (1));
 		}
 		Time.timeScale = 1;
 	}
@@ -591,11 +591,11 @@ public class GameManager : MonoBehaviour
 
 	#region Async
 
-	void LoadScene (int level, GameObject loadingg)
+	void LoadScene (int level, GameObject loadingScreen)
 	{
-		loadingg.SetActive (true);
+		loadingScreen.SetActive (true);
 
-		loadingSlider = loadingg.GetComponentInChildren<Slider> ();
+		loadingSlider = loadingScreen.GetComponentInChildren<Slider> ();
 		
 		StartCoroutine (LoadAsyncGameplay (level));
 	}

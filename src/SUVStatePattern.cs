@@ -52,7 +52,7 @@ public class SUVStatePattern : MonoBehaviour
 	[HideInInspector]
 	public float defaultDistanceCam;
 
-	Vector3 lasrPos;
+	Vector3 lastPos;
 	// STATE STUFF
 
 	public ISuveState currentState;
@@ -97,7 +97,7 @@ public class SUVStatePattern : MonoBehaviour
 	void Start () 
 	{
 		distanceTraveled = 0;
-		lasrPos = transform.position;
+		lastPos = transform.position;
 		driftValue = 0;
 
 		snowFallTransform = GameManager.Instance.Snowfall;//assign from the first scene;
@@ -218,18 +218,18 @@ public class SUVStatePattern : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only ground movement counts; lasrPos follows the car in the air too, so a landing adds none of
+	/// Only ground movement counts; lastPos follows the car in the air too, so a landing adds none of
 	/// the flight.
 	/// </summary>
 	void UpdateDistanceTraveled()
 	{
 		if (grounded) 
 		{
-		float newDistance = Vector3.Distance (lasrPos, transform.position);
+		float newDistance = Vector3.Distance (lastPos, transform.position);
 		distanceTraveled += newDistance;
 		}
 
-		lasrPos = transform.position;
+		lastPos = transform.position;
 	}
 
 	void UpdateAirTime()

@@ -10,12 +10,12 @@ public class qualitysetting : MonoBehaviour
 	public GameObject lowimage,mediumimage,highimage,settingpannel;
 
 	BloomOptimized bloom;
-	Antialiasing aniti;
+	Antialiasing antialiasing;
 
 	void Awake()
 	{
 		bloom=Camera.main.GetComponent<BloomOptimized>();
-		aniti = Camera.main.GetComponent<Antialiasing>();
+		antialiasing = Camera.main.GetComponent<Antialiasing>();
 
 	}
 	void Start()
