@@ -21,9 +21,7 @@ public class AirBorn : ISuveState
 	{
 		// Tilt z drives the x axis (pitch) and tilt x drives the y axis; for tilt 1 the spin is
 		// 0.3 × 10 = 3 rad/s.
-		Vector3 vv = new Vector3(SuvState.vertiTiltValue * 0.3f, SuvState.horiTiltValue * 0.3f, 0);
-
-		SuvState.CarRigidbody.angularVelocity = vv * 10;
+		SuvState.CarRigidbody.angularVelocity = new Vector3(SuvState.vertiTiltValue * 0.3f, SuvState.horiTiltValue * 0.3f, 0) * 10;
 
 		if (SuvState.grounded) 
 		{

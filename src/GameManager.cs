@@ -40,7 +40,7 @@ public class GameManager : MonoBehaviour
 	public GameObject PausePanel;
 
 	/// <summary>
-	/// Values are cast from LevelInfo.envType, so their order must match the indices of
+	/// Values are those of LevelInfo.envType, so their order must match the indices of
 	/// Enviornments, enviornmentParticles, spawnPoints and effectColor.
 	/// </summary>
 	public enum EnviormentType
@@ -233,9 +233,7 @@ public class GameManager : MonoBehaviour
 	void SetupEnviornment()
 	{
 
-		EnviormentType envType = (EnviormentType)LevelInfo.envType;
-
-		int index = (int)envType;
+		int index = LevelInfo.envType;
 		 
 		Enviornments [index].SetActive (true);
 
@@ -277,13 +275,9 @@ public class GameManager : MonoBehaviour
 	/// First hex colour is the fog, second is the main light; a string that fails to parse leaves
 	/// the colour at the default from new Color().
 	/// </summary>
-	void SetupEnviornmentLighting(string hex, string newHex, float fogValue)
+	void SetupEnviornmentLighting(string fogColor, string mainLightColor, float fogValue)
 	{
 		Color col = new Color ();
-
-		string fogColor = "#DCECF7FF";
-
-		fogColor = hex;
 
 		ColorUtility.TryParseHtmlString(fogColor, out col);
 
@@ -292,8 +286,6 @@ public class GameManager : MonoBehaviour
 		RenderSettings.fogDensity = fogValue;
 
 		Color newCol = new Color ();
-
-		string mainLightColor = newHex;
 
 		ColorUtility.TryParseHtmlString (mainLightColor, out newCol);
 
@@ -304,9 +296,7 @@ public class GameManager : MonoBehaviour
 	void SpawnPlayer()
 	{
 
-		EnviormentType envType = (EnviormentType)LevelInfo.envType;
-
-		int index = (int)envType;
+		int index = LevelInfo.envType;
 
 		Transform playerPos = spawnPoints [index];
 
@@ -325,9 +315,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	void SetupMission()
 	{
-		MissionType ms = (MissionType)LevelInfo.levelType;
-
-		Missions = ms;
+		Missions = (MissionType)LevelInfo.levelType;
 
 		Debug.Log (Missions);
 
@@ -498,7 +486,7 @@ public class GameManager : MonoBehaviour
 			break;
 
 		case MissionType.Distruct:
-			MissionText.text = (int)suvState.distructionCount + "/" +  LevelInfo.distriction;
+			MissionText.text = suvState.distructionCount + "/" +  LevelInfo.distriction;
 			missionCondition = suvState.distructionCount >= LevelInfo.distriction;
 			break;
 

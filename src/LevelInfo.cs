@@ -3,7 +3,7 @@
 /// </summary>
 public static class LevelInfo
 {
-	// Cast to GameManager.EnviormentType and GameManager.MissionType.
+	// Values of GameManager.EnviormentType and GameManager.MissionType.
 	public static int envType;
 	public static int levelType;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// SUV state patter.
+/// SUV state pattern.
 /// </summary>
 public class SUVStatePattern : MonoBehaviour 
 {
@@ -225,8 +225,7 @@ public class SUVStatePattern : MonoBehaviour
 	{
 		if (grounded) 
 		{
-		float newDistance = Vector3.Distance (lastPos, transform.position);
-		distanceTraveled += newDistance;
+			distanceTraveled += Vector3.Distance (lastPos, transform.position);
 		}
 
 		lastPos = transform.position;
